@@ -98,6 +98,7 @@ namespace SP_CMD
                 case FwQuery.FirmwareUpdateComplete:
                 case FwQuery.RollbackComplete:
                 case FwQuery.GetAppLog:
+                case FwQuery.GetFwLog:
                     Requirement = FwQueryRequirement.Path;
                     break;
                 default:

@@ -14,8 +14,8 @@ namespace SP_CMD
     {
         private readonly SpCmd spCmd;
 
-        internal static TimeSpan RebootInterval = TimeSpan.FromSeconds(5);
-        internal static TimeSpan RebootTimeout = TimeSpan.FromMinutes(10);
+        private static readonly TimeSpan RebootInterval = TimeSpan.FromSeconds(5);
+        private static readonly TimeSpan RebootTimeout = TimeSpan.FromMinutes(10);
 
         public SpWrap(string logPath, bool debug)
         {
