@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
@@ -12,7 +13,7 @@ namespace UpdaterFwTool
     {
         private static void Main(string[] args)
         {
-            string url = "https://updates.example/fw-tool.zip";
+            string url = ConfigurationManager.AppSettings["UpdateUrl"];
 
             try
             {
