@@ -71,7 +71,7 @@ namespace Tests
             // "Firmware before: A, after: B" and back again.
             string[] Versions(FwQueryResult r) => r.Result.Split(new[] { "before: ", ", after: " }, StringSplitOptions.None).Skip(1).ToArray();
             Assert.NotEqual(Versions(update)[0], Versions(update)[1]);
-            Assert.Equal(Versions(update).Reverse(), Versions(rollback));
+            Assert.Equal(new[] { Versions(update)[1], Versions(update)[0] }, Versions(rollback));
         }
 
         [Fact]

@@ -2,8 +2,8 @@ using System.IO;
 using System.Reflection;
 using Renci.SshNet;
 using SP_MGMT_ExImp;
-using CMD_COMMAND;
-using DOCU_GEN;
+using SP_CMD;
+using SP_DOCU;
 
 namespace FW_Script
 {

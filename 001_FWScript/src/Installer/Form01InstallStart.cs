@@ -12,6 +12,8 @@ namespace FW_Script.Installer
 
         internal static readonly string accessFile = fwDestinationOnFirewall + "/access.txt";
 
+        internal static readonly string scriptCommand = "sh " + fwDestinationOnFirewall + "/fw-scrpt.sh";
+
         internal static readonly string scriptPath = Path.Combine(Path.GetTempPath(), "FW-SCRPTS");
 
         public static FwInstaller FwInstaller;
@@ -164,7 +166,7 @@ namespace FW_Script.Installer
 
         private void CheckForUpdate()
         {
-            const string uri = "https://fw-tool.example/version.txt";
+            string uri = System.Configuration.ConfigurationManager.AppSettings["UpdateCheckUri"];
             try
             {
                 using (WebClient wc = new WebClient())
