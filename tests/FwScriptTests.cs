@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Net;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
@@ -19,6 +20,87 @@ namespace Tests
     /// </summary>
     public class FwScriptTests
     {
+        [Fact]
+        public void StartPageShowsIntroBetaNoticeAndInfo()
+        {
+            OnUi(async () =>
+            {
+                List<string> boxes = CloseMessageBoxes();
+                using Form start = new Form01InstallStart();
+                start.Show();
+                await Until(() => boxes.Count > 0, 30);
+                Assert.StartsWith("Dies ist eine BETA", Assert.Single(boxes));
+                Assert.Contains("Willkommen", Field<RichTextBox>(start, "richTextBox1").Text);
+
+                using Form info = new Form80Info();
+                info.Show();
+                string labels = string.Join("\n", info.Controls.OfType<Label>().Select(l => l.Text));
+                Assert.Contains("[v0.31]", labels);
+                Assert.Contains("SP_CMD: v" + SP_CMD.SpCmd.Version, labels);
+                Assert.Contains("SP_DOCU: v" + SP_DOCU.SpDocuQuery.DllVersion, labels);
+            });
+        }
+
+        [Fact]
+        public void UpdateCheckOffersOnlyANewerVersion()
+        {
+            string version = "9.0";
+            using HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(System.Configuration.ConfigurationManager.AppSettings["UpdateCheckUri"].Replace("version.txt", ""));
+            listener.Start();
+            AsyncCallback serve = null;
+            serve = ar =>
+            {
+                HttpListenerContext context = listener.EndGetContext(ar);
+                byte[] body = Encoding.ASCII.GetBytes(version);
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+                listener.BeginGetContext(serve, null);
+            };
+            listener.BeginGetContext(serve, null);
+            OnUi(() =>
+            {
+                List<string> boxes = CloseMessageBoxes();
+                using Form start = new Form01InstallStart();
+                Handler(start, "CheckForUpdate");
+                Assert.StartsWith("Es wurde ein Update gefunden", Assert.Single(boxes));
+                version = "0.31";
+                Handler(start, "CheckForUpdate");
+                Assert.Single(boxes);
+                return Task.CompletedTask;
+            });
+        }
+
+        [Fact]
+        public void OwnMasterDataIsRefusedWithoutTheLicenceServerAndEditsConfCfgBehindIt()
+        {
+            OnUi(() =>
+            {
+                List<string> boxes = CloseMessageBoxes();
+                using Form start = new Form01InstallStart();
+                Handler(start, "ValidatePermission");
+                Assert.StartsWith("Validation error", Assert.Single(boxes));
+
+                string conf = Path.Combine(Form01InstallStart.scriptPath, "conf.cfg");
+                Directory.CreateDirectory(Form01InstallStart.scriptPath);
+                File.WriteAllText(conf, "name=alt");
+                try
+                {
+                    using Form cfg = new Form70CfgGen();
+                    cfg.Show();
+                    Assert.Equal("name=alt", Field<TextBox>(cfg, "tbConfig").Text);
+                    Set(cfg, ("tbConfig", "name=neu"));
+                    Handler(cfg, "buttonSave_Click");
+                    Assert.Equal("name=neu", File.ReadAllText(conf));
+                }
+                finally
+                {
+                    File.Delete(conf);
+                }
+                return Task.CompletedTask;
+            });
+        }
+
         [Fact]
         public void WriteAioCfgWritesOneQuotedLfLinePerSettingAndOverwrites()
         {

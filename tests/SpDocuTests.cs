@@ -122,6 +122,30 @@ namespace Tests
             Assert.Contains("Surfen", texts);
         }
 
+        [Fact]
+        public void FormFilter_ListsColumnsOrTheValuesOfTheFilterColumn()
+        {
+            SpPdfBuilder columns = new SpPdfBuilder { Name = "Regeln", DataTable = SpDataTableCreator.CreateDataTableFromOutput("id|source\n--+------\n1 |lan") };
+            SpPdfBuilder rows = new SpPdfBuilder { Name = "System Info", Filter = new SpFilter(SpFilterMode.Row),
+                DataTable = SpDataTableCreator.CreateDataTableFromOutput("key|value\n---+-----\nhostname|fw\n|leer\nversion|14") };
+            // No WindowsFormsSynchronizationContext may stay on this test thread.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+            try
+            {
+                using FormFilter form = new FormFilter(new List<SpPdfBuilder> { columns, rows });
+                form.Show();
+                List<System.Windows.Forms.GroupBox> boxes = form.Controls[0].Controls.OfType<System.Windows.Forms.GroupBox>().ToList();
+                string[] Entries(int i) => boxes[i].Controls[0].Controls.OfType<System.Windows.Forms.CheckBox>().Select(c => c.Text).ToArray();
+                Assert.Equal(new[] { "Regeln", "System Info" }, boxes.Select(b => b.Text).ToArray());
+                Assert.Equal(new[] { "id", "source" }, Entries(0));
+                Assert.Equal(new[] { "hostname", "version" }, Entries(1));
+            }
+            finally
+            {
+                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
+        }
+
         static (int Pages, List<string> Texts) WriteAndRead(params SpPdfBuilder[] sections)
         {
             string folder = StandIn.NewFolder();
