@@ -14,7 +14,7 @@ setup() {
 }
 
 build() {
-    dotnet build FW-SCRPT.slnx -nologo -v q "$@" || { echo "build failed"; exit 1; }
+    dotnet build FW-SCRPT.slnx -nologo -v q || { echo "build failed"; return 1; }
 }
 
 firewall_start() { bash stubs/firewall/start.sh || exit 1; }
@@ -28,7 +28,7 @@ on_display() {
 case "${1:-}" in
 test)
     setup
-    build
+    build || { echo "0 passed, 1 failed"; exit 1; }
     firewall_start
     log=$(mktemp)
     xvfb-run -a mono "$RUNNER" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow 2>&1 | tee "$log"
@@ -51,19 +51,19 @@ firewall)
 example)
     shift
     setup
-    build
+    build || exit 1
     firewall_start
     on_display mono examples/SpExample/bin/Debug/net48/SpExample.exe "$@"
     ;;
 wizard)
     setup
-    build
+    build || exit 1
     firewall_start
     cd "$OUT" && on_display mono FW-SCRPT.exe
     ;;
 updater)
     setup
-    build
+    build || exit 1
     cd "$OUT" && mono UpdaterFwTool.exe
     ;;
 *)
