@@ -35,7 +35,12 @@ namespace Tests
             AssertHealthy(Run(FwQuery.ConfigBackup, path));
             string file = Assert.Single(Directory.GetFiles(Path.Combine(path, StandIn.Host), "*.utm"));
             Assert.DoesNotContain(":", Path.GetFileName(file));
-            Assert.True(new FileInfo(file).Length > 1024);
+            long exportLength = new FileInfo(file).Length;
+            Assert.True(exportLength > 1024);
+            // A longer earlier backup at the same path is replaced whole, not overwritten in front.
+            File.AppendAllText(file, "tail of an earlier backup");
+            AssertHealthy(Run(FwQuery.ConfigBackup, path));
+            Assert.Equal(exportLength, new FileInfo(file).Length);
         }
 
         [Fact]

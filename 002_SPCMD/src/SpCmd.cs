@@ -386,13 +386,11 @@ namespace SP_CMD
         internal void DownloadConfigFromFw(SftpClient client, string exportConfigName, string fullPathLocal)
         {
             var serverPath = $@"/tmp/{exportConfigName}.utm";
-            // Creates the local target folder first, since File.OpenWrite fails when the directory
+            // Creates the local target folder first, since File.Create fails when the directory
             // is missing.
             Directory.CreateDirectory(Path.GetDirectoryName(fullPathLocal));
             spLog.Log(client.ConnectionInfo.Host, $"Download config from firewall ({serverPath})", LogLevel.Info);
-            // OpenWrite does not truncate, so a shorter download over an older file would leave
-            // trailing bytes.
-            using (Stream fileStream = File.OpenWrite(fullPathLocal))
+            using (Stream fileStream = File.Create(fullPathLocal))
             {
                 client.DownloadFile(serverPath, fileStream);
             }
