@@ -256,6 +256,28 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void FinishCanBeClosedAfterAFailedExport()
+        {
+            OnUi(async () =>
+            {
+                FwInstaller f = NewInstall(StandIn.Connection());
+                f.LogFileName = "log.txt";
+                f.SavePath = Path.Combine(f.SavePath, "removed");
+                List<string> boxes = CloseMessageBoxes();
+                UiContext context = (UiContext)SynchronizationContext.Current;
+                Form finish = new Form99Finish();
+                finish.Show();
+                await Until(() => context.Errors.Count > 0, 30);
+                Assert.IsType<DirectoryNotFoundException>(Assert.Single(context.Errors));
+                context.Errors.Clear();
+
+                finish.Close();
+                Assert.True(finish.IsDisposed);
+                Assert.Empty(boxes);
+            });
+        }
+
         /// <summary>
         /// Undoes SpExImpClass.Encrypt with the empty key that Form99Finish passes.
         /// </summary>
@@ -341,6 +363,8 @@ namespace Tests
         private sealed class UiContext : SynchronizationContext
         {
             public readonly ConcurrentQueue<(SendOrPostCallback, object)> Queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
+            // What an async void handler throws; OnUi fails the test with the first one left.
+            public readonly List<Exception> Errors = new List<Exception>();
 
             public override void Post(SendOrPostCallback d, object state) => Queue.Enqueue((d, state));
         }
@@ -364,10 +388,13 @@ namespace Tests
                 {
                     Application.DoEvents();
                     while (context.Queue.TryDequeue(out (SendOrPostCallback Callback, object State) work))
-                        work.Callback(work.State);
+                    {
+                        try { work.Callback(work.State); }
+                        catch (Exception e) { context.Errors.Add(e); }
+                    }
                     Thread.Sleep(10);
                 }
-                error = task.IsCompleted ? task.Exception?.InnerException : new TimeoutException("UI test timed out");
+                error = task.IsCompleted ? task.Exception?.InnerException ?? context.Errors.FirstOrDefault() : new TimeoutException("UI test timed out");
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();

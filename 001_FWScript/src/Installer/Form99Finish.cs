@@ -29,7 +29,7 @@ namespace FW_Script.Installer {
 		private Label labelCreation;
 
 		/// <summary>
-		/// Stays true until the Shown handler finishes both jobs. While true, FormClosing cancels
+		/// Stays true until both jobs of the Shown handler end, or one fails. While true, FormClosing cancels
 		/// every close, including the one raised by Application.Exit.
 		/// </summary>
 		private bool stillRunning=true;
@@ -124,18 +124,21 @@ namespace FW_Script.Installer {
 		/// once.
 		/// </summary>
 		private async void Form99Finish_Shown(object sender, EventArgs e) {
-			if(!Form01InstallStart.FwInstaller.UseOwnCfgFile) {
-				await System.Threading.Tasks.Task.Run(() => {
-					this.ExportSpMgmt();
+			try {
+				if(!Form01InstallStart.FwInstaller.UseOwnCfgFile) {
+					await System.Threading.Tasks.Task.Run(() => {
+						this.ExportSpMgmt();
 
-				});
+					});
 
-				this.labelCreation.Text = "Creating documentation... please wait";
+					this.labelCreation.Text = "Creating documentation... please wait";
 
-				await this.RunDocuCreation();
-				this.labelCreation.Text=string.Empty;
+					await this.RunDocuCreation();
+					this.labelCreation.Text=string.Empty;
+				}
+			} finally {
+				this.stillRunning=false;
 			}
-			this.stillRunning=false;
 		}
 
 		async Task RunDocuCreation() {
