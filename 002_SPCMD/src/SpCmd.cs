@@ -47,13 +47,14 @@ namespace SP_CMD
         }
 
         /// <summary>
-        /// Returns empty text when the result is null, so callers can trim or split without a null
-        /// check.
+        /// Returns empty text when the command fails, so callers can trim or split without a
+        /// check and never take the error output for the value.
         /// </summary>
         private String RunSshCommandString(SshClient client, String command)
         {
-            var result = RunSshCommand(client, command, false).Result;
-            if (result.GetType() == typeof(string))
+            var queryResult = RunSshCommand(client, command, false);
+            var result = queryResult.Result;
+            if (queryResult.Success && result.GetType() == typeof(string))
             {
                 return result.ToString();
             }
@@ -374,11 +375,15 @@ namespace SP_CMD
                 if (sftp.IsConnected)
                     return sftp;
                 else
+                {
+                    sftp.Dispose();
                     return null;
+                }
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                sftp.Dispose();
                 return null;
             }
         }
@@ -426,7 +431,7 @@ namespace SP_CMD
         {
             string path = $"/tmp/{exportedConfig}.utm";
             // Its result is not checked; a failed removal only shows up in the log.
-            RunSshCommandString(client, $"rm {path}");
+            RunSshCommandString(client, $"rm \"{path}\"");
         }
 
         #endregion

@@ -27,9 +27,8 @@ namespace SP_CMD
                 {
                     try
                     {
-                        // Any exception here or during the operation is reported as "Can't
-                        // connect" with Offline state, even when the connection succeeded and a
-                        // later step failed.
+                        // An exception while connected is the operation's own error; any other
+                        // is reported as "Can't connect" with Offline state.
                         client.Connect();
                         var result = new FwQueryResult();
                         var spWrap = spTask.SpWrap;
@@ -101,6 +100,10 @@ namespace SP_CMD
                         }
 
                         return result;
+                    }
+                    catch (Exception e) when (client.IsConnected)
+                    {
+                        return new FwQueryResult(false, e.Message, FwHealthState.Error);
                     }
                     catch (Exception)
                     {

@@ -33,9 +33,8 @@ namespace SP_CMD
                 logPathCombined = Path.Combine(LogPath, host);
             else
                 logPathCombined = LogPath;
-            // Appends "logs" unless the path already contains a backslash followed by "log", so a
-            // path ending in \logs is not nested twice.
-            if (!logPathCombined.Contains(@"\log"))
+            // Appends "logs" unless the path already ends in \logs, so it is not nested twice.
+            if (!logPathCombined.EndsWith(@"\logs"))
                 logPathCombined = Path.Combine(logPathCombined, "logs");
 
             Directory.CreateDirectory(logPathCombined);
