@@ -107,7 +107,7 @@ namespace SP_DOCU
                             if (keyPair.Length >= 2)
                             {
                                 string usrN = keyPair[0];
-                                string usrPsw = keyPair[1];
+                                string usrPsw = keyPair[1].TrimEnd('\r');
                                 foreach (System.Data.DataRow row in spPdf.DataTable.Rows)
                                 {
                                     string rowName = row["name"].ToString();
