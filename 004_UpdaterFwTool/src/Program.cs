@@ -40,6 +40,10 @@ namespace UpdaterFwTool
                     client.DownloadFile(url, downloadFile);
                 }
             
+                // Unpack first, so a broken download leaves the old executables in place
+                Console.WriteLine("Entpacke Daten");
+                ZipFile.ExtractToDirectory(downloadFile, tmp);
+
                 // If FW-Tool exists
                 if (File.Exists(pathFile))
                 {
@@ -49,7 +53,7 @@ namespace UpdaterFwTool
                 
                     File.Move(pathFile, oldPath);
                 
-                    string newFileName = "FW-Tool_" + Assembly.GetExecutingAssembly().GetName().Version + ".exe";
+                    string newFileName = "FW-Tool_" + FileVersionInfo.GetVersionInfo(oldPath).FileVersion + ".exe";
                 
                     if(!File.Exists(Path.Combine(oldDir, newFileName)))
                         File.Move(oldPath, Path.Combine(oldPath, Path.Combine(oldDir, newFileName)));
@@ -66,7 +70,7 @@ namespace UpdaterFwTool
                 
                     File.Move(pathScrpt, oldPath);
                 
-                    string newFileName = "FW-SCRPT_" + Assembly.GetExecutingAssembly().GetName().Version + ".exe";
+                    string newFileName = "FW-SCRPT_" + FileVersionInfo.GetVersionInfo(oldPath).FileVersion + ".exe";
                 
                     if(!File.Exists(Path.Combine(oldDir, newFileName)))
                         File.Move(oldPath, Path.Combine(oldPath, Path.Combine(oldDir, newFileName)));
@@ -74,9 +78,6 @@ namespace UpdaterFwTool
                         File.Delete(oldPath);
                 }
 
-                Console.WriteLine("Entpacke Daten");
-                ZipFile.ExtractToDirectory(downloadFile, tmp);
-            
                 File.Move(Path.Combine(tmp, "FW-SCRPT.exe"), Path.Combine(basePath, "FW-SCRPT.exe"));
             
                 // Delete Resources
