@@ -264,7 +264,6 @@ namespace Tests
                 FwInstaller f = NewInstall(StandIn.Connection());
                 f.LogFileName = "log.txt";
                 f.SavePath = Path.Combine(f.SavePath, "removed");
-                List<string> boxes = CloseMessageBoxes();
                 UiContext context = (UiContext)SynchronizationContext.Current;
                 Form finish = new Form99Finish();
                 finish.Show();
@@ -272,9 +271,10 @@ namespace Tests
                 Assert.IsType<DirectoryNotFoundException>(Assert.Single(context.Errors));
                 context.Errors.Clear();
 
+                // While the flag is set, closing asks the user to wait.
+                Assert.False(Field<bool>(finish, "stillRunning"));
                 finish.Close();
                 Assert.True(finish.IsDisposed);
-                Assert.Empty(boxes);
             });
         }
 
