@@ -53,10 +53,9 @@ namespace SP_CMD
         private String RunSshCommandString(SshClient client, String command)
         {
             var queryResult = RunSshCommand(client, command, false);
-            var result = queryResult.Result;
-            if (queryResult.Success && result.GetType() == typeof(string))
+            if (queryResult.Success)
             {
-                return result.ToString();
+                return queryResult.Result;
             }
             return string.Empty;
         }
@@ -262,7 +261,7 @@ namespace SP_CMD
         {
             // Header and separator rows are dropped and xargs joins the names with single spaces,
             // so a name containing a space would be split into two entries.
-            var cmd = "spcli user get" + @" |  awk 'BEGIN {FS = ""|"" }; {print $1}' | grep -v ""^name"" | grep  -v ""^---"" | xargs" + "";
+            var cmd = "spcli user get" + @" |  awk 'BEGIN {FS = ""|"" }; {print $1}' | grep -v ""^name"" | grep  -v ""^---"" | xargs";
             var res = RunSshCommandString(sshClient, cmd);
             return res.Split(" ").ToList();
         }

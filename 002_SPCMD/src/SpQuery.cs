@@ -13,10 +13,10 @@ namespace SP_CMD
         /// </summary>
         public FwQuery FwQuery
         {
-            get { return _fwQery; }
+            get { return _fwQuery; }
             set
             {
-                _fwQery = value;
+                _fwQuery = value;
                 SetRequirement(FwQuery);
                 DisplayName = GetDisplayName(FwQuery);
                 SetDebugOnly(FwQuery);
@@ -27,7 +27,7 @@ namespace SP_CMD
         public FwQueryRequirement Requirement { get; private set; }
         public bool VisibleOnlyOnDebug { get; private set; }
 
-        private FwQuery _fwQery;
+        private FwQuery _fwQuery;
 
         /// <summary>
         /// Labels are German UI text; queries without a case fall back to the enum member name.
