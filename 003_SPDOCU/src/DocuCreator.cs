@@ -1,4 +1,3 @@
-using SP_DOCU;
 using SP_CMD;
 using Renci.SshNet;
 using Renci.SshNet.Common;

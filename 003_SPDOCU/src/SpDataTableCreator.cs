@@ -38,7 +38,7 @@ namespace SP_DOCU
             if (result.Success)
             {
                 SpPdfBuilder spPdf = new SpPdfBuilder();
-                spPdf.DataTable = CreateDataTableFromOutput(result.Result.ToString());
+                spPdf.DataTable = CreateDataTableFromOutput(result.Result);
                 spPdf.CreateNewPage = false;
                 spPdf.Name = "System Info";
                 if (showRaw)
@@ -82,9 +82,9 @@ namespace SP_DOCU
             {
                 SpPdfBuilder spPdf = new SpPdfBuilder();
                 spPdf.Name = "Interface";
-                DataTable interFaceTable = CreateDataTableFromOutput(resultInterface.Result);
-                DataTable interFaceAdressTable = CreateDataTableFromOutput(resultInterfaceAddress.Result);
-                spPdf.DataTable = MergeDataTableInterface(interFaceTable, interFaceAdressTable);
+                DataTable interfaceTable = CreateDataTableFromOutput(resultInterface.Result);
+                DataTable interfaceAddressTable = CreateDataTableFromOutput(resultInterfaceAddress.Result);
+                spPdf.DataTable = MergeDataTableInterface(interfaceTable, interfaceAddressTable);
                 if (showRaw)
                     return spPdf;
                 return SpDataTableFilter.FilterInterface(spPdf);
@@ -129,17 +129,17 @@ namespace SP_DOCU
         /// </summary>
         public static List<SpPdfBuilder> GetDataTableUser (SpCmd spCmd, SshClient client, bool showAttributes, bool showRaw, bool importUserCred, string pathToCsvUserCred)
         {
-            List<SpPdfBuilder> dt = new List<SpPdfBuilder>();
+            List<SpPdfBuilder> spPdfs = new List<SpPdfBuilder>();
             List<string> usrAttributes = spCmd.GetUserAttributes(client);
-            string usr = spCmd.GetUsers(client);
+            string users = spCmd.GetUsers(client);
 
-            SpPdfBuilder spPdb = new SpPdfBuilder();
-            spPdb.CreateNewPage = true;
-            spPdb.AddTextBefore("Benutzer",true);
-            spPdb.DataTable = CreateDataTableFromOutput(usr);
+            SpPdfBuilder spPdfUsers = new SpPdfBuilder();
+            spPdfUsers.CreateNewPage = true;
+            spPdfUsers.AddTextBefore("Benutzer",true);
+            spPdfUsers.DataTable = CreateDataTableFromOutput(users);
             if (!showRaw)
-                spPdb = SpDataTableFilter.FilterUser(spPdb, importUserCred, pathToCsvUserCred);
-            dt.Add(spPdb);
+                spPdfUsers = SpDataTableFilter.FilterUser(spPdfUsers, importUserCred, pathToCsvUserCred);
+            spPdfs.Add(spPdfUsers);
 
             if (showAttributes)
             {
@@ -159,14 +159,14 @@ namespace SP_DOCU
                         spPdf.NameAsHeadline = false;
                         spPdf.CreateNewPage = false;
                         if (showRaw)
-                            dt.Add(spPdf);
+                            spPdfs.Add(spPdf);
                         else
-                            dt.Add(SpDataTableFilter.FilterUserAttribute(spPdf));
+                            spPdfs.Add(SpDataTableFilter.FilterUserAttribute(spPdf));
                     }
                 }
                     
             }
-            return dt;
+            return spPdfs;
         }
 
 
@@ -177,15 +177,15 @@ namespace SP_DOCU
             dt.Columns.Add("Passwort");
             dt.Columns.Add("Startzeit");
 
-            string usr = spCmd.GetCloudBackupPassword(client);
-            string at = spCmd.GetCloudBackupTime(client);
+            string password = spCmd.GetCloudBackupPassword(client);
+            string startTime = spCmd.GetCloudBackupTime(client);
             // A start time of "0" is shown as "deaktiviert".
-            if (at == "0")
-                at = "deaktiviert";
+            if (startTime == "0")
+                startTime = "deaktiviert";
             
 
             // Always exactly one row, whatever the two queries return.
-            dt.Rows.Add("CloudBackup", usr, at);
+            dt.Rows.Add("CloudBackup", password, startTime);
             SpPdfBuilder pdf = new SpPdfBuilder();
             pdf.Name = "CloudBackup";
             pdf.DataTable = dt;
@@ -332,13 +332,12 @@ namespace SP_DOCU
                     // and 7 fields, fields 0–3 stay and fields 4–6 become "f4,f5,f6".
                     if (resultColumns.Length > dt.Columns.Count)
                     {
-                        // This equals dt.Columns.Count.
-                        int aiss = resultColumns.Length - (resultColumns.Length - dt.Columns.Count); // Number of regular columns
-                        IEnumerable<string> lastValues =  (resultColumns.Take((aiss - 1)..));
-                        List<string> newdatarow = resultColumns.Take(aiss-1).ToList(); // Add normal datarow
-                        string funnycolumn = string.Join(",", lastValues);
-                        newdatarow.Add(funnycolumn);
-                        resultColumns = newdatarow.ToArray();
+                        int columnCount = dt.Columns.Count; // Number of regular columns
+                        IEnumerable<string> lastValues =  resultColumns.Take((columnCount - 1)..);
+                        List<string> newDataRow = resultColumns.Take(columnCount-1).ToList(); // Add normal datarow
+                        string lastColumn = string.Join(",", lastValues);
+                        newDataRow.Add(lastColumn);
+                        resultColumns = newDataRow.ToArray();
                     }
                     // Lines with one field or fewer are dropped, such as blank or trailing lines.
                     if (resultColumns.Count() > 1)

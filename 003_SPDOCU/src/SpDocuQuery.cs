@@ -1,5 +1,4 @@
 using SP_CMD;
-using SP_DOCU;
 
 namespace SP_DOCU
 {
