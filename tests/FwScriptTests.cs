@@ -139,7 +139,7 @@ namespace Tests
                 Assert.Equal(new[] { "y", "n", "1.1.1.1", "149.112.112.112", "y", "fw.dyn.example" },
                     new[] { config.Backup, config.CreateDataProtection, config.DnsServer1, config.DnsServer2, config.CreateDdns, config.DdnsHost }.Select(a => a.Value));
                 Assert.Equal(new[] { "y", "10.0.0.5", "n", "10.0.0.9", "n" },
-                    new[] { config.CreateKonnektor, config.KonnektorIpAddress, config.CreatePbxRule, config.PbxIpAddress, config.CreatDefaulteRules }.Select(a => a.Value));
+                    new[] { config.CreateKonnektor, config.KonnektorIpAddress, config.CreatePbxRule, config.PbxIpAddress, config.CreateDefaultRules }.Select(a => a.Value));
                 Assert.Equal(new[] { "y", "1195", "vpn-host.example" }, new[] { config.CreateVpn.Value, config.VpnPort.Value, config.VpnHost.Value });
                 Assert.Equal(new[] { "n", "y" }, new[] { config.CreateProxy.Value, config.EnableDnsOverTLS.Value });
 

@@ -36,7 +36,7 @@ namespace FW_Script
     {
         public FwAIO StartScript { get; set; }
         public FwAIO Backup { get; set; }
-        public FwAIO CreatDefaulteRules { get; set; }
+        public FwAIO CreateDefaultRules { get; set; }
         public FwAIO CreateVpn { get; set; }
         public FwAIO CreateProxy { get; set; }
         public FwAIO CreateDataProtection { get; set; }
@@ -67,7 +67,7 @@ namespace FW_Script
         {
             Backup = new FwAIO("aio_backup", "n");
             StartScript = new FwAIO("aio_interface", "n");
-            CreatDefaulteRules = new FwAIO("aio_inputRules", "n");
+            CreateDefaultRules = new FwAIO("aio_inputRules", "n");
             CreateVpn = new FwAIO("aio_inputVPN", "n");
             CreateProxy = new FwAIO("aio_inputProxy", "n");
             CreateDataProtection = new FwAIO("aio_inputDS", "n");
@@ -102,7 +102,6 @@ namespace FW_Script
             // Lines end with LF only, even on Windows, so the file reads cleanly in the shell
             // script on the remote host.
             sw.NewLine = "\n";
-            GetType().GetProperties();
             foreach (PropertyInfo p in typeof(FwAIOconfig).GetProperties())
             {
                 // Every public property of this class is written, so each one must be a non-null

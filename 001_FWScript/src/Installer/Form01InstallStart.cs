@@ -173,11 +173,11 @@ namespace FW_Script.Installer
                 {
                     // Text that does not parse as a version throws and is only logged by the catch
                     // below.
-                    Version lastestVersion = new Version(wc.DownloadString(uri));
+                    Version latestVersion = new Version(wc.DownloadString(uri));
                     Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
 
                     // Only a strictly newer version prompts for an update.
-                    if (lastestVersion.CompareTo(currentVersion) > 0)
+                    if (latestVersion.CompareTo(currentVersion) > 0)
                     {
                         if (MessageBox.Show("Es wurde ein Update gefunden. Wollen Sie eine Aktualisierung durchführen?", "Update verfügbar", MessageBoxButtons.YesNo) == DialogResult.Yes)
                         {

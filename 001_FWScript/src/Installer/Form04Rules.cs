@@ -40,7 +40,7 @@ namespace FW_Script.Installer
         private void buttonNext_Click(object sender, EventArgs e)
         {
             FwAIOconfig config = Form01InstallStart.FwInstaller.FwAIOconfig;
-            config.CreatDefaulteRules.SetValue(checkBoxCreateDefaultRules.Checked);
+            config.CreateDefaultRules.SetValue(checkBoxCreateDefaultRules.Checked);
             config.RemoveDefaultRules.SetValue(checkBoxRemoveDefaultRules.Checked);
             config.CreateTerraCloudRules.SetValue(checkBoxTerraCloud.Checked);
             config.CreateWhatsAppRules.SetValue(checkBoxWhatsApp.Checked);

@@ -114,7 +114,7 @@ namespace FW_Script.Installer {
 			Process.Start("notepad.exe",this.linkLabelAccess.Text);
 		}
 
-		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
+		private void linkLabelDirectory_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
 			Process.Start("explorer.exe",this.linkLabelDirectory.Text);
 		}
 
@@ -281,7 +281,7 @@ namespace FW_Script.Installer {
 			this.linkLabelDirectory.TabIndex=24;
 			this.linkLabelDirectory.TabStop=true;
 			this.linkLabelDirectory.Text="-";
-			this.linkLabelDirectory.LinkClicked+=new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+			this.linkLabelDirectory.LinkClicked+=new LinkLabelLinkClickedEventHandler(this.linkLabelDirectory_LinkClicked);
 			// labelCreation
 			this.labelCreation.AutoSize=true;
 			this.labelCreation.Font=new Font("Segoe UI",9F,FontStyle.Regular,GraphicsUnit.Point);
