@@ -55,7 +55,7 @@ namespace UpdaterFwTool
                     string newFileName = "FW-Tool_" + FileVersionInfo.GetVersionInfo(oldPath).FileVersion + ".exe";
                 
                     if(!File.Exists(Path.Combine(oldDir, newFileName)))
-                        File.Move(oldPath, Path.Combine(oldPath, Path.Combine(oldDir, newFileName)));
+                        File.Move(oldPath, Path.Combine(oldDir, newFileName));
                     else
                         File.Delete(oldPath);
                 }
@@ -72,7 +72,7 @@ namespace UpdaterFwTool
                     string newFileName = "FW-SCRPT_" + FileVersionInfo.GetVersionInfo(oldPath).FileVersion + ".exe";
                 
                     if(!File.Exists(Path.Combine(oldDir, newFileName)))
-                        File.Move(oldPath, Path.Combine(oldPath, Path.Combine(oldDir, newFileName)));
+                        File.Move(oldPath, Path.Combine(oldDir, newFileName));
                     else
                         File.Delete(oldPath);
                 }
